@@ -34,9 +34,10 @@ namespace Reports.Host {
                 List<IBelrovelTask> fileTasks = File.ReadAllLines(file).Skip(1).Select(line => line.Split(',')).Select(field => (IBelrovelTask)new Task {
                     UniqueID = field[0], ID = field[1], Name = field[2], ConstraintType = (ConstraintType)Enum.Parse(typeof(ConstraintType), field[3]),
                     Start = Date(field[4]), Finish = Date(field[5]), StatusDate = Date(field[6]) }).ToList();
+                string name = Path.GetFileName(file);
                 if (fileTasks.Count > 0) {
-                    tasks[Path.GetFileName(file)] = fileTasks;
-                    inputNames.Add(Path.GetFileName(file));
+                    tasks[name] = fileTasks;
+                    inputNames.Add(name);
                 }
             }
 
