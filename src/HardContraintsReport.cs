@@ -94,7 +94,7 @@ namespace Reports {
         /// </summary>
         public bool Generate(List<IBelrovelTask> tasks, DateTime statusDate, string fileName) {
 
-            Dictionary<string, IBelrovelTask> hardTask = new Dictionary<string, IBelrovelTask>();
+            Dictionary<string, IBelrovelTask> MFOTasks = new Dictionary<string, IBelrovelTask>();
             Dictionary<string, IBelrovelTask> MSOTasks = new Dictionary<string, IBelrovelTask>();
             Dictionary<string, IBelrovelTask> SNLTTasks = new Dictionary<string, IBelrovelTask>();
             Dictionary<string, IBelrovelTask> FNLTTasks = new Dictionary<string, IBelrovelTask>();
@@ -129,7 +129,7 @@ namespace Reports {
                     // other than these four are left out.
                     switch (task.ConstraintType) {
                         case ConstraintType.MustFinishOn:
-                            hardTask.Add(task.UniqueID, task);
+                            MFOTasks.Add(task.UniqueID, task);
                             break;
                         case ConstraintType.MustStartOn:
                             MSOTasks.Add(task.UniqueID, task);
@@ -167,7 +167,7 @@ namespace Reports {
                 table.Rows[1].Cells[2].Range.Text = "Tasks";
 
                 // must finish on
-                AddTableItem(2, table, "Must Finish On (Date)", hardTask, doc, true);
+                AddTableItem(2, table, "Must Finish On (Date)", MFOTasks, doc, true);
 
                 // must start on
                 AddTableItem(3, table, "Must Start On (Date)", MSOTasks, doc, false);
