@@ -114,11 +114,10 @@ namespace Reports {
                     lastError = "Error launching Microsoft Word";
                     return false;
                 }
-                string resourceName = System.IO.Path.Combine(Win32Helper.GetSPATemplateLocation(), "Hard Constraints Report.dot");
-                object filename = resourceName;
+                object templatePath = System.IO.Path.Combine(Win32Helper.GetSPATemplateLocation(), "Hard Constraints Report.dot");
                 // The template opens read-only (third argument) and stays out of the recent-files
                 // list (fourth), so the report text is not saved back over the .dot file.
-                Microsoft.Office.Interop.Word.Document doc = app.Documents.Open(ref filename, ref missing, ref otrue, ref ofalse, ref missing,
+                Microsoft.Office.Interop.Word.Document doc = app.Documents.Open(ref templatePath, ref missing, ref otrue, ref ofalse, ref missing,
                     ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing,
                     ref missing, ref missing);
 
