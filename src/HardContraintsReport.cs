@@ -203,8 +203,8 @@ namespace Reports {
                 // Moving to the end of the story first makes the break land after everything
                 // written so far, not after the summary table.
                 doc.ActiveWindow.Selection.EndKey(ref units, ref missing);
-                object end = WdBreakType.wdPageBreak;
-                doc.ActiveWindow.Selection.Range.InsertBreak(ref end);
+                object pageBreak = WdBreakType.wdPageBreak;
+                doc.ActiveWindow.Selection.Range.InsertBreak(ref pageBreak);
 
                 doc.ActiveWindow.Selection.EndKey(ref units, ref missing);
                 doc.ActiveWindow.Selection.TypeText(itemName);
