@@ -233,11 +233,10 @@ namespace Reports {
                     whichTask++;
                 }
 
-                object bkmark = "table" + tableId.ToString();
-                object filler = items.Count.ToString();
+                object linkText = items.Count.ToString();
                 // The link text is the same count, so the cell still shows the number but now
                 // jumps to the bookmarked table.
-                doc.Hyperlinks.Add(table.Rows[row].Cells[2].Range, ref missing, ref bkmark, ref missing, ref filler, ref missing);
+                doc.Hyperlinks.Add(table.Rows[row].Cells[2].Range, ref missing, ref tableName, ref missing, ref linkText, ref missing);
 
                 // Advanced only after the bookmark and its link both use the current number, so
                 // they stay paired.
